@@ -27,7 +27,7 @@ http {
 CONF
 fastcgi-mono-server4 --applications=/:"$raiz/src" --socket=tcp:127.0.0.1:$FASTCGI_PORT &
 nginx -c "$tmp/nginx.conf" &
-trap 'kill $(jobs -p) 2>/dev/null; rm -rf "$tmp"' EXIT
+trap 'kill $(jobs -p) 2>/dev/null; wait; rm -rf "$tmp"' EXIT
 # El primer pedido espera a que la aplicación cargue.
 for i in $(seq 120); do curl -sf "http://127.0.0.1:$PORT/Service1.svc?wsdl" >/dev/null && break; sleep 1; done
 echo "ServicioPrueba en http://127.0.0.1:$PORT/Service1.svc"
