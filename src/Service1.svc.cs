@@ -2,6 +2,7 @@ using Microsoft.Reporting.WebForms;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;
 using System.ServiceModel;
@@ -55,31 +56,33 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
 
-            ReportViewer viewer = new ReportViewer();
-            // Local mode renders the .rdlc in this process, with no report server involved.
-            viewer.ProcessingMode = ProcessingMode.Local;
-            viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/CartaEncomienda.rdlc");
-            // Needed so image items can load pictures from URLs passed in parameters.
-            viewer.LocalReport.EnableExternalImages = true;
-
-            if (_parametros != null)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                viewer.LocalReport.SetParameters(_parametros);
-                // Refresh is called after parameters are set so the report is processed with the
-                // new values.
-                viewer.LocalReport.Refresh();
+                // Local mode renders the .rdlc in this process, with no report server involved.
+                viewer.ProcessingMode = ProcessingMode.Local;
+                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/CartaEncomienda.rdlc");
+                // Needed so image items can load pictures from URLs passed in parameters.
+                viewer.LocalReport.EnableExternalImages = true;
+
+                if (_parametros != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros);
+                    // Refresh is called after parameters are set so the report is processed with the
+                    // new values.
+                    viewer.LocalReport.Refresh();
+                }
+
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+
+                // Render returns the whole PDF as one byte array. The format string "PDF" selects the
+                // renderer, and warnings are not inspected.
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+
+                return bytes;
             }
-
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-
-            // Render returns the whole PDF as one byte array. The format string "PDF" selects the
-            // renderer, and warnings are not inspected.
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-
-            return bytes;
         }
 
         /// <summary>
@@ -97,42 +100,44 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
 
-            ReportViewer viewer = new ReportViewer();
-            viewer.ProcessingMode = ProcessingMode.Local;
-            viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportInvoice.rdlc");
-            viewer.LocalReport.EnableExternalImages = true;
-
-            IList<ReportParameter> _parametros2 = new List<ReportParameter>();
-
-            // _parametros is enumerated here, so it must not be null.
-            foreach (ReportParameter _parametro in _parametros)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                _parametros2.Add(_parametro);
+                viewer.ProcessingMode = ProcessingMode.Local;
+                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportInvoice.rdlc");
+                viewer.LocalReport.EnableExternalImages = true;
+
+                IList<ReportParameter> _parametros2 = new List<ReportParameter>();
+
+                // _parametros is enumerated here, so it must not be null.
+                foreach (ReportParameter _parametro in _parametros)
+                {
+                    _parametros2.Add(_parametro);
+                }
+
+                if (watermarkOriginal != null) { 
+                    String ServerUrl = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Authority + HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+
+                    // The final false marks the parameter as not visible, so it is never shown as a
+                    // prompt. The image is fetched over HTTP from this same site, which needs
+                    // EnableExternalImages.
+                    _parametros2.Add(new ReportParameter("WaterMark", ServerUrl + "imagenes/" + (watermarkOriginal.Value ? "Original4.png" : "Copy6.png"), false));
+                }
+
+                if (_parametros != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros2);
+                    viewer.LocalReport.Refresh();
+                }
+
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+
+                return bytes;
             }
-
-            if (watermarkOriginal != null) { 
-                String ServerUrl = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Authority + HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
-
-                // The final false marks the parameter as not visible, so it is never shown as a
-                // prompt. The image is fetched over HTTP from this same site, which needs
-                // EnableExternalImages.
-                _parametros2.Add(new ReportParameter("WaterMark", ServerUrl + "imagenes/" + (watermarkOriginal.Value ? "Original4.png" : "Copy6.png"), false));
-            }
-
-            if (_parametros != null)
-            {
-                viewer.LocalReport.SetParameters(_parametros2);
-                viewer.LocalReport.Refresh();
-            }
-
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-
-            return bytes;
         }
 
         /// <summary>
@@ -151,28 +156,30 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
 
-            ReportViewer viewer = new ReportViewer();
-            viewer.ProcessingMode = ProcessingMode.Local;
-            viewer.LocalReport.ReportPath = ResolveReportPath(report);
-            viewer.LocalReport.EnableExternalImages = true;
-            // Hyperlinks are enabled only in this method; the other reports render with the
-            // default setting.
-            viewer.LocalReport.EnableHyperlinks = true;
-
-            if (_parametros != null)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                viewer.LocalReport.SetParameters(_parametros);
-                viewer.LocalReport.Refresh();
+                viewer.ProcessingMode = ProcessingMode.Local;
+                viewer.LocalReport.ReportPath = ResolveReportPath(report);
+                viewer.LocalReport.EnableExternalImages = true;
+                // Hyperlinks are enabled only in this method; the other reports render with the
+                // default setting.
+                viewer.LocalReport.EnableHyperlinks = true;
+
+                if (_parametros != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros);
+                    viewer.LocalReport.Refresh();
+                }
+
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+
+                return bytes;
             }
-
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-
-            return bytes;
         }
 
         /// <summary>
@@ -205,32 +212,34 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
 
-            ReportViewer viewer = new ReportViewer();
-            viewer.ProcessingMode = ProcessingMode.Local;
-            if (!tieneCandados)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimento.rdlc");
-            }
-            else
-            {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoCandados.rdlc");
-            }
-            viewer.LocalReport.EnableExternalImages = true;
+                viewer.ProcessingMode = ProcessingMode.Local;
+                if (!tieneCandados)
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimento.rdlc");
+                }
+                else
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoCandados.rdlc");
+                }
+                viewer.LocalReport.EnableExternalImages = true;
 
-            if (_parametros2 != null)
-            {
-                viewer.LocalReport.SetParameters(_parametros2);
-                viewer.LocalReport.Refresh();
+                if (_parametros2 != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros2);
+                    viewer.LocalReport.Refresh();
+                }
+
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+
+                return bytes;
             }
-
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-
-            return bytes;
         }
 
         /// <summary>
@@ -278,34 +287,36 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
 
-            ReportViewer viewer = new ReportViewer();
-            viewer.ProcessingMode = ProcessingMode.Local;
-            // tieneCandados selects the report layout variant; the data and parameters are the
-            // same for both layouts.
-            if (!tieneCandados)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimento2.rdlc");
-            }
-            else
-            {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoCandados2.rdlc");
-            }
-            viewer.LocalReport.EnableExternalImages = true;
+                viewer.ProcessingMode = ProcessingMode.Local;
+                // tieneCandados selects the report layout variant; the data and parameters are the
+                // same for both layouts.
+                if (!tieneCandados)
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimento2.rdlc");
+                }
+                else
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoCandados2.rdlc");
+                }
+                viewer.LocalReport.EnableExternalImages = true;
 
-            if (_parametros2 != null)
-            {
-                viewer.LocalReport.SetParameters(_parametros2);
-                viewer.LocalReport.Refresh();
+                if (_parametros2 != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros2);
+                    viewer.LocalReport.Refresh();
+                }
+
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+
+                return bytes;
             }
-
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-
-            return bytes;
         }
 
         /// <summary>
@@ -354,32 +365,34 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
 
-            ReportViewer viewer = new ReportViewer();
-            viewer.ProcessingMode = ProcessingMode.Local;
-            if (!tieneCandados)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportePedimentoCompleto1.rdlc");
-            }
-            else
-            {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportePedimentoCompletoCandados.rdlc");
-            }
-            viewer.LocalReport.EnableExternalImages = true;
+                viewer.ProcessingMode = ProcessingMode.Local;
+                if (!tieneCandados)
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportePedimentoCompleto1.rdlc");
+                }
+                else
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportePedimentoCompletoCandados.rdlc");
+                }
+                viewer.LocalReport.EnableExternalImages = true;
 
-            if (_parametros2 != null)
-            {
-                viewer.LocalReport.SetParameters(_parametros2);
-                viewer.LocalReport.Refresh();
+                if (_parametros2 != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros2);
+                    viewer.LocalReport.Refresh();
+                }
+
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+
+                return bytes;
             }
-
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-
-            return bytes;
         }
 
         /// <summary>
@@ -396,39 +409,41 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
             
-            ReportViewer viewer = new ReportViewer();
-            viewer.ProcessingMode = ProcessingMode.Local;
-            viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportePartidasCompleto2.rdlc");
-            viewer.LocalReport.EnableExternalImages = true;
-            
-            IList<ReportParameter> _parametros2 = new List<ReportParameter>();
-            
-            foreach (ReportParameter _parametro in _parametros)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                _parametros2.Add(_parametro);
-            }
+                viewer.ProcessingMode = ProcessingMode.Local;
+                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportePartidasCompleto2.rdlc");
+                viewer.LocalReport.EnableExternalImages = true;
+            
+                IList<ReportParameter> _parametros2 = new List<ReportParameter>();
+            
+                foreach (ReportParameter _parametro in _parametros)
+                {
+                    _parametros2.Add(_parametro);
+                }
 
-            if (watermarkOriginal != null)
-            {
-                String ServerUrl = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Authority + HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
+                if (watermarkOriginal != null)
+                {
+                    String ServerUrl = HttpContext.Current.Request.Url.Scheme + "://" + HttpContext.Current.Request.Url.Authority + HttpContext.Current.Request.ApplicationPath.TrimEnd('/') + "/";
 
-                _parametros2.Add(new ReportParameter("WaterMark", ServerUrl + "imagenes/" + (watermarkOriginal.Value ? "Original4.png" : "Copy6.png"), false));
+                    _parametros2.Add(new ReportParameter("WaterMark", ServerUrl + "imagenes/" + (watermarkOriginal.Value ? "Original4.png" : "Copy6.png"), false));
+                }
+            
+                if (_parametros != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros2);
+                    viewer.LocalReport.Refresh();
+                }
+            
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+            
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+            
+                return bytes;
             }
-            
-            if (_parametros != null)
-            {
-                viewer.LocalReport.SetParameters(_parametros2);
-                viewer.LocalReport.Refresh();
-            }
-            
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-            
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-            
-            return bytes;
         }
 
         /// <summary>
@@ -471,32 +486,34 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
 
-            ReportViewer viewer = new ReportViewer();
-            viewer.ProcessingMode = ProcessingMode.Local;
-            if (!tieneCandados)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoRectificado.rdlc");
-            }
-            else
-            {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoRectificadoCandados.rdlc");
-            }
-            viewer.LocalReport.EnableExternalImages = true;
+                viewer.ProcessingMode = ProcessingMode.Local;
+                if (!tieneCandados)
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoRectificado.rdlc");
+                }
+                else
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoRectificadoCandados.rdlc");
+                }
+                viewer.LocalReport.EnableExternalImages = true;
 
-            if (_parametros2 != null)
-            {
-                viewer.LocalReport.SetParameters(_parametros2);
-                viewer.LocalReport.Refresh();
+                if (_parametros2 != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros2);
+                    viewer.LocalReport.Refresh();
+                }
+
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+
+                return bytes;
             }
-
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-
-            return bytes;
         }
 
         /// <summary>
@@ -539,32 +556,34 @@ namespace ServicioPrueba
             string encoding = string.Empty;
             string extension = string.Empty;
 
-            ReportViewer viewer = new ReportViewer();
-            viewer.ProcessingMode = ProcessingMode.Local;
-            if (!tieneCandados)
+            using (ReportViewer viewer = new ReportViewer())
             {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimento3.rdlc");
-            }
-            else
-            {
-                viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoCandados3.rdlc");
-            }
-            viewer.LocalReport.EnableExternalImages = true;
+                viewer.ProcessingMode = ProcessingMode.Local;
+                if (!tieneCandados)
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimento3.rdlc");
+                }
+                else
+                {
+                    viewer.LocalReport.ReportPath = System.Web.HttpContext.Current.Server.MapPath("~/Reportes/ReportPedimentoCandados3.rdlc");
+                }
+                viewer.LocalReport.EnableExternalImages = true;
 
-            if (_parametros2 != null)
-            {
-                viewer.LocalReport.SetParameters(_parametros2);
-                viewer.LocalReport.Refresh();
+                if (_parametros2 != null)
+                {
+                    viewer.LocalReport.SetParameters(_parametros2);
+                    viewer.LocalReport.Refresh();
+                }
+
+                if (reportDataSource != null)
+                {
+                    viewer.LocalReport.DataSources.Add(reportDataSource);
+                }
+
+                byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
+
+                return bytes;
             }
-
-            if (reportDataSource != null)
-            {
-                viewer.LocalReport.DataSources.Add(reportDataSource);
-            }
-
-            byte[] bytes = viewer.LocalReport.Render("PDF", null, out mimeType, out encoding, out extension, out streamids, out warnings);
-
-            return bytes;
         }
 
         /// <summary>
@@ -613,7 +632,10 @@ namespace ServicioPrueba
             // is fixed at 4 data columns and 24 rows, so data too long for that grid makes Write
             // throw.
             writer.Options.Hints.Add(EncodeHintType.PDF417_DIMENSIONS, new Dimensions(4, 4, 24, 24));
-            writer.Write(data).Save(url);
+            using (Bitmap bitmap = writer.Write(data))
+            {
+                bitmap.Save(url);
+            }
         }
 
         /// <summary>
@@ -631,7 +653,10 @@ namespace ServicioPrueba
             };
             writer.Options.Hints.Add(EncodeHintType.MARGIN, 0);
             writer.Options.Hints.Add(EncodeHintType.ERROR_CORRECTION, 1);
-            writer.Write(data).Save(url);
+            using (Bitmap bitmap = writer.Write(data))
+            {
+                bitmap.Save(url);
+            }
         }
 
         /// <summary>
@@ -649,7 +674,10 @@ namespace ServicioPrueba
                 Height = 200,
             };
             writer.Options.Hints.Add(EncodeHintType.MARGIN, 0);
-            writer.Write(data).Save(url);
+            using (Bitmap bitmap = writer.Write(data))
+            {
+                bitmap.Save(url);
+            }
         }
 
     }

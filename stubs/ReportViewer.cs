@@ -22,11 +22,16 @@ namespace Microsoft.Reporting.WebForms
     {
     }
 
-    public class ReportViewer
+    public class ReportViewer : IDisposable
     {
         public ProcessingMode ProcessingMode { get; set; }
 
         public LocalReport LocalReport { get; } = new LocalReport();
+
+        public void Dispose()
+        {
+            LocalReport.Dispose();
+        }
     }
 
     public class ReportDataSource
@@ -69,7 +74,7 @@ namespace Microsoft.Reporting.WebForms
         public bool Visible { get; set; }
     }
 
-    public class LocalReport
+    public class LocalReport : IDisposable
     {
         private readonly List<ReportParameter> parameters = new List<ReportParameter>();
 
@@ -124,6 +129,15 @@ namespace Microsoft.Reporting.WebForms
             streams = new string[0];
             warnings = new Warning[0];
             return WritePdf(lines);
+        }
+
+        /// <summary>
+        /// Lets go of the data sources and parameters, so the tables given to the report can be collected.
+        /// </summary>
+        public void Dispose()
+        {
+            DataSources.Clear();
+            parameters.Clear();
         }
 
         private static byte[] WritePdf(IEnumerable<string> lines)
