@@ -345,10 +345,10 @@ namespace ServicioPrueba
             _parametros2.Add(new ReportParameter("Barcode128", ServerUrl + "Barcodes/" + barcodeName2));
             _parametros2.Add(new ReportParameter("QRCode", ServerUrl + "Barcodes/" + barcodeName3));
 
-            var coso = "";
+            var nombresParametros = "";
             foreach (ReportParameter r in _parametros2)
             {
-                coso += " "+r.Name;
+                nombresParametros += " "+r.Name;
             }
 
             var dictionary = new Dictionary<string, string>();
